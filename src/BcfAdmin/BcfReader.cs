@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.ComponentModel;
 using BcfAdmin.Entity;
-using ClrLib.FileSystem;
+using static ClrLib.FileSystem;
 using ClrLib.Localization;
 
 

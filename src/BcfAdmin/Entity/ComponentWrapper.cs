@@ -1,5 +1,3 @@
-using ClrLib.BuildingSmart;
-
 namespace BcfAdmin.Entity
 {
     public class ComponentWrapper

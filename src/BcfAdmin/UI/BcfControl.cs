@@ -6,12 +6,10 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Reflection;
 using System.ComponentModel;
-using BcfAdmin.Utility;
 using BcfAdmin.Entity;
 using BcfAdmin.UI.Interface;
 using iwantedue.Windows.Forms;
 using System.Collections.Generic;
-using Directories.Manager;
 using System.Diagnostics;
 using ClrLib.Localization;
 using Mail.Handler;
@@ -58,6 +56,7 @@ namespace BcfAdmin.UI
         // boolean to indicate, if components are disabled because entities are added from coll file!!!
         private bool m_boComponentsDisabled;
         private IMailHandler mailHandler;
+        private bool m_boNewRowHidden;
 
         public string sDefaultAuthor { get; set;}
 
@@ -90,6 +89,8 @@ namespace BcfAdmin.UI
                 m_defaultPicture = Image.FromStream(myStr);
             }
             m_topics = new BindingList<TopicData>();
+            m_topics.ListChanged += vTopics_ListChanged;
+            m_topicsBindingSource.ListChanged += vTopicsBindingSource_ListChanged;
             m_topicsBindingSource.DataSource = m_topics;
             m_dgvTopics.DataSource = m_topicsBindingSource;
             m_dgvComments.DataSource = m_commentBindingSource;
@@ -348,7 +349,7 @@ namespace BcfAdmin.UI
             if (m_dgvTopics.SelectedRows.Count > 0 && !m_dgvTopics.SelectedRows[0].IsNewRow)
             {
                 TopicData topicData = m_dgvTopics.SelectedRows[0].DataBoundItem as TopicData;
-                m_commentBindingSource.DataSource = topicData.Comments;
+                vSetCommentSource(topicData.Comments);
                 m_componentBindingSource.DataSource = topicData.Components;
                 
                 if (topicData.sPngPath != null && File.Exists(topicData.sPngPath))
@@ -375,7 +376,7 @@ namespace BcfAdmin.UI
             }
             else
             {
-                m_commentBindingSource.DataSource = (BindingList<DataSourceList<Comment>>)null;
+                vSetCommentSource((BindingList<DataSourceList<Comment>>)null);
                 m_componentBindingSource.DataSource = (BindingList<DataSourceList<ComponentWrapper>>)null;
                 gbComments.Enabled = false;
                 m_dgvComments.Enabled = false;
@@ -402,6 +403,39 @@ namespace BcfAdmin.UI
             }
             m_pbSnapShot.Invalidate();
             m_boTopicSelectedManully = false;
+        }
+
+        /// <summary>
+        /// Mono's DataGridView fails when a first topic reaches the empty list while the grid
+        /// shows its new row, so that row is hidden until the grid has taken the topic.
+        /// </summary>
+        private void vTopics_ListChanged(object sender, ListChangedEventArgs e)
+        {
+            if (e.ListChangedType == ListChangedType.ItemAdded && m_topics.Count == 1 && m_dgvTopics.AllowUserToAddRows && !m_dgvTopics.IsCurrentCellInEditMode)
+            {
+                m_boNewRowHidden = true;
+                m_dgvTopics.AllowUserToAddRows = false;
+            }
+        }
+
+        /// <summary>
+        /// Mono's DataGridView also fails when the list under its new row is swapped, so the
+        /// comment grid is unbound during the swap.
+        /// </summary>
+        private void vSetCommentSource(object comments)
+        {
+            m_dgvComments.DataSource = null;
+            m_commentBindingSource.DataSource = comments;
+            m_dgvComments.DataSource = m_commentBindingSource;
+        }
+
+        private void vTopicsBindingSource_ListChanged(object sender, ListChangedEventArgs e)
+        {
+            if (m_boNewRowHidden)
+            {
+                m_boNewRowHidden = false;
+                m_dgvTopics.AllowUserToAddRows = true;
+            }
         }
 
         private void vDgvComponents_KeyUp(object sender, KeyEventArgs e)
@@ -451,7 +485,7 @@ namespace BcfAdmin.UI
             TopicData topicData = m_dgvTopics.Rows[m_topics.Count - 1].DataBoundItem as TopicData;
             topicData.Comments = new DataSourceList<Comment>();
             topicData.Components = new DataSourceList<ComponentWrapper>();
-            m_commentBindingSource.DataSource = topicData.Comments;
+            vSetCommentSource(topicData.Comments);
             m_componentBindingSource.DataSource = topicData.Components;
             AttachHeader(topicData);
             splitContent.Panel2.Enabled = true;
@@ -820,6 +854,28 @@ namespace BcfAdmin.UI
             }
 
             File.WriteAllLines(Path.Combine(m_sPathToBcfDir, "topic_order.dat"), guidList.ToArray());
+        }
+
+        /// <summary>
+        /// Called when the owner closes: deletes the removed topics and saves the others.
+        /// </summary>
+        public void vOk()
+        {
+            vBnSetBcfPath_Click(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Switches to another topic folder, creating it, and shows its topics; the caller saves
+        /// the old folder first.
+        /// </summary>
+        public void vLoadNewBcfFolder(string sPathToBcfDir)
+        {
+            m_topicsToDelete.Clear();
+            m_sPathToBcfDir = sPathToBcfDir;
+            Directory.CreateDirectory(m_sPathToBcfDir);
+            m_topics.Clear();
+            m_bcfReader.vOpenBcfFolder(m_sPathToBcfDir, m_topics, m_sPathToBcfDir, m_boComponentsDisabled);
+            vRefreshView();
         }
 
         public void vAddTopics(BindingList<TopicData> topics)
