@@ -14,6 +14,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
+using Point = System.Drawing.Point;
 
 namespace ETS.UI
 {
@@ -103,6 +104,9 @@ namespace ETS.UI
             m_bcfCtrl = new BcfControl(localization, this, new BcfReader(localization), new Mail.Handler.MailHandler(), weldavikFileLocations.sIniPath, false, false, storageCurrentFolder, true, true);
             m_bcfCtrl.vSetAsSimpleLayout();
             m_bcfCtrl.Dock = DockStyle.Fill;
+            TabPage viewsTab = new TabPage(m_localization.Localize("VIEWS"));
+            viewsTab.Controls.Add(m_bcfCtrl);
+            m_tcMain.TabPages.Add(viewsTab);
             m_tcMain.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             m_treeStructure = new TreeStructure(m_weldavikFileLocations.sCurrentProjectPath, m_tvItems);
 
@@ -555,7 +559,7 @@ namespace ETS.UI
         {
             DeviceInstance_t selectedInstance = m_tvItems.SelectedNode.Tag as DeviceInstance_t;
 
-            IList<string> cDevLcids = m_netInterface.GetFilters(m_bldControlDeviceTypeLcid).ToArray();
+            string[] cDevLcids = m_netInterface.GetFilters(m_bldControlDeviceTypeLcid).ToArray();
 
             BuildingPart_t roomOrCabinet = m_project.GetBuildingPartFromDevice(selectedInstance);
             Boolean isCabinetOrDistributionBoard = false;
