@@ -191,7 +191,7 @@ namespace ETS
         #region Import
         /// <summary>
         /// Takes the imported project's topology (areas, lines, addresses), group addresses,
-        /// com-object links and templates. Devices match by Id or EtsId; matched devices keep the
+        /// com-object links and templates, and the building parts made in ETS (unplaced). Devices match by Id or EtsId; matched devices keep the
         /// host's name, type and placement. A device only the import has is added, one the import
         /// lacks is marked DeletedByImport and stays on its line, one that the import puts in
         /// another room or board is moved there with the old part's Id in MovedFromBuildingPart.
@@ -209,6 +209,7 @@ namespace ETS
             foreach (TemplateDevice_t template in imported.TemplateDeviceMap.Values)
                 templates[template.Id] = template;
             m_knxProject.Project.Templates = new List<TemplateDevice_t>(templates.Values).ToArray();
+            vAddMissingParts(importedInstallation.Buildings, null);
 
             foreach (Topology_tArea area in importedInstallation.Topology.Area ?? new Topology_tArea[0])
             {
@@ -259,9 +260,7 @@ namespace ETS
             {
                 device.DeletedByImport = true;
                 Topology_tAreaLine line = FindLine(oldLines[device]) ?? GetOrCreateDefaultLine(0);
-                List<DeviceInstance_t> lineDevices = new List<DeviceInstance_t>(line.DeviceInstance ?? new DeviceInstance_t[0]);
-                lineDevices.Add(device);
-                line.DeviceInstance = lineDevices.ToArray();
+                line.DeviceInstance = Append(line.DeviceInstance, device);
             }
             if (importedInstallation.GroupAddresses != null)
             {
@@ -386,9 +385,7 @@ namespace ETS
         public void MoveDeviceToLine(DeviceInstance_t device, Topology_tAreaLine line)
         {
             vRemoveFromLines(device);
-            List<DeviceInstance_t> devices = new List<DeviceInstance_t>(line.DeviceInstance ?? new DeviceInstance_t[0]);
-            devices.Add(device);
-            line.DeviceInstance = devices.ToArray();
+            line.DeviceInstance = Append(line.DeviceInstance, device);
         }
 
         public void MoveDeviceToBuildingPart(DeviceInstance_t device, BuildingPart_t part)
@@ -559,6 +556,34 @@ namespace ETS
         #endregion
 
         #region private methods
+        /// <summary>
+        /// Adds the imported parts that the project lacks, without their device references,
+        /// under the part of the same Id as their parent.
+        /// </summary>
+        private void vAddMissingParts(BuildingPart_t[] importedParts, BuildingPart_t parent)
+        {
+            foreach (BuildingPart_t importedPart in importedParts ?? new BuildingPart_t[0])
+            {
+                BuildingPart_t part = GetBuildingPartFromId(importedPart.Id);
+                if (part == null)
+                {
+                    part = new BuildingPart_t { Id = importedPart.Id, Name = importedPart.Name, Number = importedPart.Number, Type = importedPart.Type };
+                    if (parent == null)
+                        Installation[0].Buildings = Append(Installation[0].Buildings, part);
+                    else
+                        parent.BuildingPart = Append(parent.BuildingPart, part);
+                }
+                vAddMissingParts(importedPart.BuildingPart, part);
+            }
+        }
+
+        private static T[] Append<T>(T[] items, T item)
+        {
+            List<T> list = new List<T>(items ?? new T[0]);
+            list.Add(item);
+            return list.ToArray();
+        }
+
         private TreeNode CreatePartNode(BuildingPart_t part)
         {
             TreeNode node = new TreeNode(part.Name) { Tag = part };
@@ -681,9 +706,7 @@ namespace ETS
 
         private static void vAddReference(BuildingPart_t part, string sRefId)
         {
-            List<DeviceInstanceRef_t> references = new List<DeviceInstanceRef_t>(part.DeviceInstanceRef ?? new DeviceInstanceRef_t[0]);
-            references.Add(new DeviceInstanceRef_t { RefId = sRefId });
-            part.DeviceInstanceRef = references.ToArray();
+            part.DeviceInstanceRef = Append(part.DeviceInstanceRef, new DeviceInstanceRef_t { RefId = sRefId });
         }
 
         private void vRemoveReferences(DeviceInstance_t device)

@@ -105,7 +105,10 @@ namespace Tests.Ets
                 Assert.True(devices.Find(d => d.Id == Sample.sSensor.ToUpper()).DeletedByImport);
                 DeviceInstance_t added = devices.Find(d => d.EtsId == "P-0001-0_DI-9");
                 Assert.True(Guid.TryParse(added.Id, out Guid unused));
-                Assert.Equal(PP(Sample.sKitchen), project.GetBuildingPartFromDevice(added).Id);
+                BuildingPart_t storage = project.GetBuildingPartFromDevice(added);
+                Assert.Equal(Sample.sStorage, storage.Id);
+                Assert.False(storage.PlacedInWeldavik);
+                Assert.Same(storage, project.GetBuildingPartFromId(PP(Sample.sGround)).BuildingPart[3]);
                 Assert.Equal("12;3;ART-1", added.WeldavikType);
                 Assert.Equal("12;4;ART-2", new EtsMap(host, folder.Path).sGetWeldavikType("M-0008_P-DIM"));
                 Assert.True(project.boHasUnconfirmedChanges);

@@ -20,6 +20,7 @@ namespace Tests.Ets
         public const string sOffice = "{A1000000-0000-0000-0000-000000000001}";
         public const string sKitchen = "{A2000000-0000-0000-0000-000000000002}";
         public const string sBedroom = "{A3000000-0000-0000-0000-000000000003}";
+        public const string sStorage = "PP-ETS-ROOM-3";
         public const string sBoard = "{D1000000-0000-0000-0000-000000000001}";
         public const string sSwitch = "{d0000000-0000-0000-0000-000000000001}";
         public const string sDimmer = "{d0000000-0000-0000-0000-000000000002}";
@@ -76,7 +77,7 @@ namespace Tests.Ets
         /// <summary>
         /// The export as ETS gives it back: addresses and a group address link, a template for
         /// each device, the dimmer moved to the bedroom, the sensor deleted, a new device made in
-        /// ETS in the kitchen.
+        /// ETS in a storage room made in ETS.
         /// </summary>
         public static string EtsReturn(FakeHost host, string sExport)
         {
@@ -98,8 +99,9 @@ namespace Tests.Ets
                 Send = new ComObjectInstance_tConnector { GroupAddressRefId = "GA-LIGHT" } } } };
             line.DeviceInstance = devices.ToArray();
             project.MoveDeviceToBuildingPart(devices.Find(d => d.Id == sDimmer.ToUpper()), project.GetBuildingPartFromId("PP-" + sBedroom.Trim('{', '}')));
-            BuildingPart_t kitchen = project.GetBuildingPartFromId("PP-" + sKitchen.Trim('{', '}'));
-            kitchen.DeviceInstanceRef = new List<DeviceInstanceRef_t>(kitchen.DeviceInstanceRef) { new DeviceInstanceRef_t { RefId = "P-0001-0_DI-9" } }.ToArray();
+            BuildingPart_t ground = project.GetBuildingPartFromId("PP-" + sGround.Trim('{', '}'));
+            ground.BuildingPart = new List<BuildingPart_t>(ground.BuildingPart) { new BuildingPart_t { Id = sStorage, Name = "Storage", Number = "003", Type = BuildingPartType_t.Room,
+                DeviceInstanceRef = new[] { new DeviceInstanceRef_t { RefId = "P-0001-0_DI-9" } } } }.ToArray();
             string sTemplates = "<Templates><TemplateDevice Id=\"T-SW\" Name=\"Switch 2-fold\" ApplicationName=\"Switching\" ProductRefId=\"M-0008_P-SW\" /><TemplateDevice Id=\"T-DIM\" Name=\"Dimmer\" ApplicationName=\"Dimming\" ProductRefId=\"M-0008_P-DIM\" /><TemplateDevice Id=\"T-ACT\" Name=\"Actuator\" ApplicationName=\"Switching\" ProductRefId=\"M-0008_P-ACT\" /></Templates>";
             string sReturned = Path.Combine(host.sProjectDir, "returned.xml");
             project.vSaveProject(sReturned);

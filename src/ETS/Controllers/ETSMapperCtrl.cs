@@ -158,14 +158,12 @@ namespace ETS.Controllers
                     }
                 }
 
-                // Remove on the root collection acts only on nodes that are directly in it; nested
-                // nodes stay attached there.
-                nodesToDeleteFrom.Remove(node);
+                node.Remove();
             }
 
             foreach (var parentNode in parentNodes)
             {
-                nodesToDeleteFrom.Remove(parentNode);
+                parentNode.Remove();
             }
         }
 
