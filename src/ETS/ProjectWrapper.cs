@@ -22,7 +22,6 @@ namespace ETS
         #region Declarations
         private readonly ILocalizationWrapper m_localization;
         private readonly ETSPluginNetInterface m_netInterface;
-        private readonly int m_iEtsVersion;
         private readonly ManufacturerInfo m_manufacturerInfo;
         private string m_sPath;
         private KnxProject m_knxProject;
@@ -47,7 +46,6 @@ namespace ETS
         {
             m_localization = localization;
             m_netInterface = netInterface;
-            m_iEtsVersion = iEtsVersion;
             m_manufacturerInfo = manufacturerInfo;
             m_knxProject = new KnxProject();
             m_knxProject.Project = new KnxProject_tProject { Id = "P-" + Guid.NewGuid().ToString().ToUpper() };

@@ -32,15 +32,7 @@ namespace ClrLib
     /// <summary>
     /// A dictionary that can be stored with the settings.
     /// </summary>
-    [Serializable]
     public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>
     {
-        public SerializableDictionary()
-        {
-        }
-
-        protected SerializableDictionary(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
-        {
-        }
     }
 }

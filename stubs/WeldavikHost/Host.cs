@@ -211,7 +211,8 @@ namespace WeldavikHost
         }
 
         /// <summary>
-        /// Prints the KNX data of the devices placed in this run and ends the program.
+        /// Prints the KNX data of the devices placed in this run and, once the placement window
+        /// has closed, closes the host window, which ends the program.
         /// </summary>
         public void UiPostStop(bool boOk)
         {
@@ -219,7 +220,7 @@ namespace WeldavikHost
             {
                 Console.WriteLine("Placed " + device.Guid + " " + device.Name + ": address " + device.Address + ", group address " + device.GroupAddress3Step + ", room " + device.RoomName + ", article " + device.Article);
             }
-            Application.Exit();
+            m_window.BeginInvoke((Action)m_window.Close);
         }
         #endregion
 
