@@ -242,9 +242,9 @@ namespace ETS
                         }
                         device.ModifiedByImport = true;
                         lineDevices[i] = device;
-                        if (device != importedDevice && device.TemplateDevice != null && templates.ContainsKey(device.TemplateDevice.RefId))
+                        if (device != importedDevice && TemplateOf(device, templates) != null)
                         {
-                            wrappers.Add(new DeviceWrapper { sDeviceId = device.Id, sProductRefId = templates[device.TemplateDevice.RefId].ProductRefId, sWeldavikType = device.WeldavikType });
+                            wrappers.Add(CreateWrapper(device, templates));
                         }
                     }
                     line.DeviceInstance = lineDevices;
@@ -275,9 +275,10 @@ namespace ETS
             Dictionary<string, TemplateDevice_t> templates = TemplateDeviceMap;
             foreach (DeviceInstance_t device in AllDevices())
             {
-                if (string.IsNullOrEmpty(device.WeldavikType) && device.TemplateDevice != null && templates.ContainsKey(device.TemplateDevice.RefId))
+                TemplateDevice_t template = TemplateOf(device, templates);
+                if (string.IsNullOrEmpty(device.WeldavikType) && template != null)
                 {
-                    string sType = etsMap.sGetWeldavikType(templates[device.TemplateDevice.RefId].ProductRefId);
+                    string sType = etsMap.sGetWeldavikType(template.ProductRefId);
                     if (!string.IsNullOrEmpty(sType))
                         device.WeldavikType = sType;
                 }
@@ -319,9 +320,9 @@ namespace ETS
             Dictionary<string, TemplateDevice_t> templates = TemplateDeviceMap;
             foreach (DeviceInstance_t device in AllDevices())
             {
-                if (!string.IsNullOrEmpty(device.WeldavikType) && device.TemplateDevice != null && templates.ContainsKey(device.TemplateDevice.RefId))
+                if (!string.IsNullOrEmpty(device.WeldavikType) && TemplateOf(device, templates) != null)
                 {
-                    wrappers.Add(new DeviceWrapper { sDeviceId = device.Id, sProductRefId = templates[device.TemplateDevice.RefId].ProductRefId, sWeldavikType = device.WeldavikType });
+                    wrappers.Add(CreateWrapper(device, templates));
                 }
             }
             return wrappers;
@@ -510,9 +511,7 @@ namespace ETS
             BuildingPart_t part = node.Tag as BuildingPart_t;
             if (device != null)
             {
-                TemplateDevice_t template = null;
-                if (device.TemplateDevice != null)
-                    TemplateDeviceMap.TryGetValue(device.TemplateDevice.RefId, out template);
+                TemplateDevice_t template = TemplateOf(device, TemplateDeviceMap);
                 BuildingPart_t room = GetBuildingPartFromDevice(device);
                 BuildingPart_t movedFrom = device.MovedFromBuildingPart == null ? null : GetBuildingPartFromId(device.MovedFromBuildingPart);
                 table.Rows.Add(m_localization.Localize("NAME"), device.Name);
@@ -611,15 +610,25 @@ namespace ETS
 
         private string sGetDeviceAddress(DeviceInstance_t device)
         {
-            foreach (Topology_tArea area in Installation[0].Topology.Area ?? new Topology_tArea[0])
+            foreach (KeyValuePair<Topology_tArea, Topology_tAreaLine> line in AllLines())
             {
-                foreach (Topology_tAreaLine line in area.Line ?? new Topology_tAreaLine[0])
-                {
-                    if (line.DeviceInstance != null && Array.IndexOf(line.DeviceInstance, device) >= 0)
-                        return area.Address + "." + line.Address + "." + (device.AddressSpecified ? device.Address.ToString() : "-");
-                }
+                if (line.Value.DeviceInstance != null && Array.IndexOf(line.Value.DeviceInstance, device) >= 0)
+                    return line.Key.Address + "." + line.Value.Address + "." + (device.AddressSpecified ? device.Address.ToString() : "-");
             }
             return "";
+        }
+
+        private static TemplateDevice_t TemplateOf(DeviceInstance_t device, Dictionary<string, TemplateDevice_t> templates)
+        {
+            TemplateDevice_t template = null;
+            if (device.TemplateDevice != null)
+                templates.TryGetValue(device.TemplateDevice.RefId, out template);
+            return template;
+        }
+
+        private static DeviceWrapper CreateWrapper(DeviceInstance_t device, Dictionary<string, TemplateDevice_t> templates)
+        {
+            return new DeviceWrapper { sDeviceId = device.Id, sProductRefId = TemplateOf(device, templates).ProductRefId, sWeldavikType = device.WeldavikType };
         }
 
         /// <summary>
@@ -643,21 +652,32 @@ namespace ETS
             return Array.Find(Installation[0].GroupAddresses ?? new GroupAddresses_tGroupAddress[0], g => g.Id == sRefId);
         }
 
-        private List<DeviceInstance_t> AllDevices()
+        /// <summary>
+        /// Every line of every installation with its area.
+        /// </summary>
+        private List<KeyValuePair<Topology_tArea, Topology_tAreaLine>> AllLines()
         {
-            List<DeviceInstance_t> devices = new List<DeviceInstance_t>();
+            List<KeyValuePair<Topology_tArea, Topology_tAreaLine>> lines = new List<KeyValuePair<Topology_tArea, Topology_tAreaLine>>();
             foreach (ProjectInstallation installation in Installation)
             {
                 foreach (Topology_tArea area in installation.Topology.Area ?? new Topology_tArea[0])
                 {
                     foreach (Topology_tAreaLine line in area.Line ?? new Topology_tAreaLine[0])
-                    {
-                        foreach (DeviceInstance_t device in line.DeviceInstance ?? new DeviceInstance_t[0])
-                        {
-                            if (device != null)
-                                devices.Add(device);
-                        }
-                    }
+                        lines.Add(new KeyValuePair<Topology_tArea, Topology_tAreaLine>(area, line));
+                }
+            }
+            return lines;
+        }
+
+        private List<DeviceInstance_t> AllDevices()
+        {
+            List<DeviceInstance_t> devices = new List<DeviceInstance_t>();
+            foreach (KeyValuePair<Topology_tArea, Topology_tAreaLine> line in AllLines())
+            {
+                foreach (DeviceInstance_t device in line.Value.DeviceInstance ?? new DeviceInstance_t[0])
+                {
+                    if (device != null)
+                        devices.Add(device);
                 }
             }
             return devices;
@@ -718,44 +738,27 @@ namespace ETS
 
         private void vRemoveFromLines(DeviceInstance_t device)
         {
-            foreach (ProjectInstallation installation in Installation)
+            foreach (KeyValuePair<Topology_tArea, Topology_tAreaLine> line in AllLines())
             {
-                foreach (Topology_tArea area in installation.Topology.Area ?? new Topology_tArea[0])
-                {
-                    foreach (Topology_tAreaLine line in area.Line ?? new Topology_tAreaLine[0])
-                    {
-                        if (line.DeviceInstance != null)
-                            line.DeviceInstance = Array.FindAll(line.DeviceInstance, d => d != device);
-                    }
-                }
+                if (line.Value.DeviceInstance != null)
+                    line.Value.DeviceInstance = Array.FindAll(line.Value.DeviceInstance, d => d != device);
             }
         }
 
         private Dictionary<DeviceInstance_t, string> LineAddressOfDevices()
         {
             Dictionary<DeviceInstance_t, string> addresses = new Dictionary<DeviceInstance_t, string>();
-            foreach (Topology_tArea area in Installation[0].Topology.Area ?? new Topology_tArea[0])
+            foreach (KeyValuePair<Topology_tArea, Topology_tAreaLine> line in AllLines())
             {
-                foreach (Topology_tAreaLine line in area.Line ?? new Topology_tAreaLine[0])
-                {
-                    foreach (DeviceInstance_t device in line.DeviceInstance ?? new DeviceInstance_t[0])
-                        addresses[device] = area.Address + "." + line.Address;
-                }
+                foreach (DeviceInstance_t device in line.Value.DeviceInstance ?? new DeviceInstance_t[0])
+                    addresses[device] = line.Key.Address + "." + line.Value.Address;
             }
             return addresses;
         }
 
         private Topology_tAreaLine FindLine(string sAddress)
         {
-            foreach (Topology_tArea area in Installation[0].Topology.Area ?? new Topology_tArea[0])
-            {
-                foreach (Topology_tAreaLine line in area.Line ?? new Topology_tAreaLine[0])
-                {
-                    if (area.Address + "." + line.Address == sAddress)
-                        return line;
-                }
-            }
-            return null;
+            return AllLines().Find(l => l.Key.Address + "." + l.Value.Address == sAddress).Value;
         }
         #endregion
     }
