@@ -418,6 +418,15 @@ namespace BcfAdmin.UI
             }
         }
 
+        private void vTopicsBindingSource_ListChanged(object sender, ListChangedEventArgs e)
+        {
+            if (m_boNewRowHidden)
+            {
+                m_boNewRowHidden = false;
+                m_dgvTopics.AllowUserToAddRows = true;
+            }
+        }
+
         /// <summary>
         /// Mono's DataGridView also fails when the list under its new row is swapped, so the
         /// comment grid is unbound during the swap.
@@ -427,15 +436,6 @@ namespace BcfAdmin.UI
             m_dgvComments.DataSource = null;
             m_commentBindingSource.DataSource = comments;
             m_dgvComments.DataSource = m_commentBindingSource;
-        }
-
-        private void vTopicsBindingSource_ListChanged(object sender, ListChangedEventArgs e)
-        {
-            if (m_boNewRowHidden)
-            {
-                m_boNewRowHidden = false;
-                m_dgvTopics.AllowUserToAddRows = true;
-            }
         }
 
         private void vDgvComponents_KeyUp(object sender, KeyEventArgs e)
