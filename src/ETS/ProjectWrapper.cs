@@ -463,6 +463,7 @@ namespace ETS
         {
             m_sCurrentStoreyId = (sCurrentStoreyId ?? "").ToUpper();
             TreeNode root = new TreeNode(m_localization.Localize("PROJECT"));
+            List<DeviceInstance_t> devices = AllDevices();
             foreach (ProjectInstallation installation in Installation)
             {
                 TreeNode installationNode = root.Nodes.Add(string.IsNullOrEmpty(installation.Name) ? m_localization.Localize("INSTALLATION") : installation.Name);
@@ -470,7 +471,7 @@ namespace ETS
                 TreeNode buildingsNode = installationNode.Nodes.Add(m_localization.Localize("BUILDINGS"));
                 foreach (BuildingPart_t building in installation.Buildings ?? new BuildingPart_t[0])
                 {
-                    buildingsNode.Nodes.Add(CreatePartNode(building));
+                    buildingsNode.Nodes.Add(CreatePartNode(building, devices));
                 }
                 TreeNode topologyNode = installationNode.Nodes.Add(m_localization.Localize("TOPOLOGY"));
                 foreach (Topology_tArea area in installation.Topology.Area ?? new Topology_tArea[0])
@@ -581,18 +582,18 @@ namespace ETS
             return list.ToArray();
         }
 
-        private TreeNode CreatePartNode(BuildingPart_t part)
+        private TreeNode CreatePartNode(BuildingPart_t part, List<DeviceInstance_t> devices)
         {
             TreeNode node = new TreeNode(part.Name) { Tag = part };
             if (part.PlacedInWeldavik)
                 vSetTreeNodeNormal(node);
             foreach (BuildingPart_t child in part.BuildingPart ?? new BuildingPart_t[0])
             {
-                node.Nodes.Add(CreatePartNode(child));
+                node.Nodes.Add(CreatePartNode(child, devices));
             }
             foreach (DeviceInstanceRef_t reference in part.DeviceInstanceRef ?? new DeviceInstanceRef_t[0])
             {
-                DeviceInstance_t device = AllDevices().Find(d => boRefersTo(reference, d));
+                DeviceInstance_t device = devices.Find(d => boRefersTo(reference, d));
                 if (device != null)
                     node.Nodes.Add(CreateDeviceNode(device));
             }

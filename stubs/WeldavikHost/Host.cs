@@ -70,6 +70,11 @@ namespace WeldavikHost
             return Array.Find(m_model.Storeys, s => string.Equals(s.Guid, sGuid, StringComparison.OrdinalIgnoreCase));
         }
 
+        private Device ModelDevice(string sGuid)
+        {
+            return Array.Find(m_model.Devices, d => string.Equals(d.Guid, sGuid, StringComparison.OrdinalIgnoreCase));
+        }
+
         private Part PartOf(string sGuid, out Storey storey)
         {
             foreach (Storey candidate in m_model.Storeys)
@@ -111,7 +116,7 @@ namespace WeldavikHost
         #region ETSPluginNetInterface
         public string GetWeldavikType(string sDeviceGuid)
         {
-            Device device = Array.Find(m_model.Devices, d => string.Equals(d.Guid, sDeviceGuid, StringComparison.OrdinalIgnoreCase));
+            Device device = ModelDevice(sDeviceGuid);
             return device == null ? "" : device.Type ?? "";
         }
 
@@ -300,7 +305,7 @@ namespace WeldavikHost
             List<string> components = new List<string>();
             foreach (LogicalDeviceNet device in m_placed)
             {
-                Device modelDevice = Array.Find(m_model.Devices, d => string.Equals(d.Guid, device.Guid, StringComparison.OrdinalIgnoreCase));
+                Device modelDevice = ModelDevice(device.Guid);
                 if (modelDevice == null || string.Equals(modelDevice.Storey, m_currentStorey.Guid, StringComparison.OrdinalIgnoreCase))
                     components.Add(device.Guid + ";" + device.Name);
             }
