@@ -192,8 +192,9 @@ namespace ETS
         /// com-object links and templates, and the building parts made in ETS (unplaced). Devices match by Id or EtsId; matched devices keep the
         /// host's name, type and placement. A device only the import has is added, one the import
         /// lacks is marked DeletedByImport and stays on its line, one that the import puts in
-        /// another room or board is moved there with the old part's Id in MovedFromBuildingPart.
-        /// Every imported device is marked ModifiedByImport. The devices the host already had and
+        /// another room or board is moved there; a placed one keeps its room before the first
+        /// such move in MovedFromBuildingPart until the import puts it back there.
+        /// Every imported device is marked ModifiedByImport and loses DeletedByImport. The devices the host already had and
         /// that have a template are returned, so the type map learns their products; a device made
         /// in ETS has no host type yet and gets its type from the map later.
         /// </summary>
@@ -223,8 +224,7 @@ namespace ETS
                         if (device == null)
                         {
                             device = importedDevice;
-                            if (part != null)
-                                vAddReference(part, device.Id);
+                            MoveDeviceToBuildingPart(device, part);
                         }
                         else
                         {
@@ -237,10 +237,14 @@ namespace ETS
                             if (part != null && oldPart != part)
                             {
                                 MoveDeviceToBuildingPart(device, part);
-                                device.MovedFromBuildingPart = oldPart == null ? null : oldPart.Id;
+                                if (device.PlacedInWeldavik && string.IsNullOrEmpty(device.MovedFromBuildingPart))
+                                    device.MovedFromBuildingPart = oldPart == null ? null : oldPart.Id;
+                                else if (part.Id == device.MovedFromBuildingPart)
+                                    device.MovedFromBuildingPart = null;
                             }
                         }
                         device.ModifiedByImport = true;
+                        device.DeletedByImport = false;
                         lineDevices[i] = device;
                         if (device != importedDevice && TemplateOf(device, templates) != null)
                         {

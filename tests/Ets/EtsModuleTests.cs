@@ -116,6 +116,42 @@ namespace Tests.Ets
         }
 
         [Fact]
+        public void Import_AgainTakesTheMarksFromTheNewFile()
+        {
+            using (TestFolder folder = new TestFolder())
+            {
+                FakeHost host = Sample.Host(folder.Path);
+                string sReturned = Sample.EtsReturn(host, Sample.Export(host, Sample.Devices()));
+                Sample.Import(host, sReturned);
+                // ETS has the sensor again, the dimmer back in the kitchen, its own unplaced
+                // switch moved to the office, and a new device referred to by its guid Id.
+                const string sNew = "{E0000000-0000-0000-0000-000000000005}";
+                ProjectWrapper again = Sample.Load(host, sReturned);
+                Topology_tAreaLine line = again.Installation[0].Topology.Area[0].Line[0];
+                BuildingPart_t kitchen = again.GetBuildingPartFromId(PP(Sample.sKitchen));
+                again.MoveDeviceToBuildingPart(Array.Find(line.DeviceInstance, d => d.Id == Sample.sDimmer.ToUpper()), kitchen);
+                again.MoveDeviceToBuildingPart(Array.Find(line.DeviceInstance, d => d.Id == "P-0001-0_DI-9"), again.GetBuildingPartFromId(PP(Sample.sOffice)));
+                line.DeviceInstance = new List<DeviceInstance_t>(line.DeviceInstance) { new DeviceInstance_t { Id = Sample.sSensor.ToUpper() }, new DeviceInstance_t { Id = sNew } }.ToArray();
+                kitchen.DeviceInstanceRef = new List<DeviceInstanceRef_t>(kitchen.DeviceInstanceRef) { new DeviceInstanceRef_t { RefId = sNew } }.ToArray();
+                again.vSaveProject(sReturned);
+
+                Sample.Import(host, sReturned);
+
+                ProjectWrapper project = Sample.Load(host, folder.Combine("oblalor.ddsint"));
+                List<DeviceInstance_t> devices = new List<DeviceInstance_t>(project.Installation[0].Topology.Area[0].Line[0].DeviceInstance);
+                Assert.False(devices.Find(d => d.Id == Sample.sSensor.ToUpper()).DeletedByImport);
+                DeviceInstance_t dimmer = devices.Find(d => d.Id == Sample.sDimmer.ToUpper());
+                Assert.Null(dimmer.MovedFromBuildingPart);
+                Assert.Equal(PP(Sample.sKitchen), project.GetBuildingPartFromDevice(dimmer).Id);
+                DeviceInstance_t etsSwitch = devices.Find(d => d.EtsId == "P-0001-0_DI-9");
+                Assert.Null(etsSwitch.MovedFromBuildingPart);
+                Assert.Equal(PP(Sample.sOffice), project.GetBuildingPartFromDevice(etsSwitch).Id);
+                Assert.Contains(project.GetBuildingPartFromId(PP(Sample.sKitchen)).DeviceInstanceRef, r => r.RefId == "DI-E0000000-0000-0000-0000-000000000005");
+                Assert.False(project.boHasUnconfirmedChanges);
+            }
+        }
+
+        [Fact]
         public void Import_CancelAndMissingOrCorruptReferenceCopyReachTheCaller()
         {
             using (TestFolder folder = new TestFolder())
