@@ -118,6 +118,8 @@ namespace BcfAdmin.UI
                 // Delegates
                 m_dgvTopics.UserAddedRow += vDgvTopics_UserAddedRow;
                 m_dgvTopics.SelectionChanged += vDgvTopics_SelectionChanged;
+                m_dgvTopics.CellEnter += vDgvNewRow_CellEnter;
+                m_dgvTopics.CurrentCellChanged += vDgvNewRow_CurrentCellChanged;
                 m_dgvTopics.MouseDown += vDgvTopics_MouseDown;
                 m_dgvTopics.KeyDown += vDgvTopics_KeyDown;
                 gOTOLINKToolStripMenuItem.Click += gOTOLINKToolStripMenuItem_Click;
@@ -125,6 +127,8 @@ namespace BcfAdmin.UI
                 m_dgvComments.DataError += vDgvComments_DataError;
                 m_dgvComments.RowEnter += vDgvComments_RowEnter;
                 m_dgvComments.UserAddedRow += vDgvComments_UserAddedRow;
+                m_dgvComments.CellEnter += vDgvNewRow_CellEnter;
+                m_dgvComments.CurrentCellChanged += vDgvNewRow_CurrentCellChanged;
 
                 m_dgvComponents.RowEnter += vDgvComponents_RowEnter;
                 m_dgvComponents.MouseDown += m_dgvComponents_MouseDown;
@@ -250,6 +254,7 @@ namespace BcfAdmin.UI
                 {
                     m_topicsToDelete.Add(row.DataBoundItem as TopicData);
                     m_boTopicSelectedManully = true;
+                    m_dgvTopics.CurrentCell = null;
                     m_topicsBindingSource.Remove(row.DataBoundItem);
                 }
             }
@@ -424,6 +429,45 @@ namespace BcfAdmin.UI
             {
                 m_boNewRowHidden = false;
                 m_dgvTopics.AllowUserToAddRows = true;
+            }
+        }
+
+        /// <summary>
+        /// Mono's DataGridView cannot add to a bound list from its new row: it adds several items
+        /// and fails when the edit ends. Under Mono the item is added here when the new row of the
+        /// topic or comment grid is entered, and the new row stays hidden while that item is current.
+        /// </summary>
+        private void vDgvNewRow_CellEnter(object sender, DataGridViewCellEventArgs e)
+        {
+            DataGridView dgv = (DataGridView)sender;
+            DataGridViewRow row = dgv.Rows[e.RowIndex];
+            if (row.IsNewRow && row.DataBoundItem == null && Type.GetType("Mono.Runtime") != null)
+            {
+                dgv.CurrentCell = null;
+                dgv.AllowUserToAddRows = false;
+                (dgv == m_dgvTopics ? m_topicsBindingSource : m_commentBindingSource).AddNew();
+                dgv.CurrentCell = dgv.Rows[dgv.RowCount - 1].Cells[e.ColumnIndex];
+                if (dgv == m_dgvTopics)
+                    vDgvTopics_UserAddedRow(dgv, null);
+                else
+                    vDgvComments_UserAddedRow(dgv, null);
+            }
+        }
+
+        /// <summary>
+        /// Leaving the item added from the new row shows the new row again; a topic left without
+        /// a title or a comment left without a text is dropped.
+        /// </summary>
+        private void vDgvNewRow_CurrentCellChanged(object sender, EventArgs e)
+        {
+            DataGridView dgv = (DataGridView)sender;
+            if (!dgv.AllowUserToAddRows && !m_boNewRowHidden && dgv.RowCount > 0 && (dgv.CurrentRow == null || dgv.CurrentRow.Index != dgv.RowCount - 1))
+            {
+                object item = dgv.Rows[dgv.RowCount - 1].DataBoundItem;
+                TopicData topic = item as TopicData;
+                if (topic != null ? String.IsNullOrEmpty(topic.sTitle) : item is Comment && String.IsNullOrEmpty((item as Comment).Comment1))
+                    (dgv == m_dgvTopics ? m_topicsBindingSource : m_commentBindingSource).Remove(item);
+                dgv.AllowUserToAddRows = true;
             }
         }
 
