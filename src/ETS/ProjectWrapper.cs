@@ -193,8 +193,9 @@ namespace ETS
         /// host's name, type and placement. A device only the import has is added, one the import
         /// lacks is marked DeletedByImport and stays on its line, one that the import puts in
         /// another room or board is moved there; a placed one keeps its room before the first
-        /// such move in MovedFromBuildingPart until the import puts it back there.
-        /// Every imported device is marked ModifiedByImport and loses DeletedByImport. The devices the host already had and
+        /// such move in MovedFromBuildingPart until the import puts it back there. A device only
+        /// the import has is referred to as "DI-GUID". Every imported device is marked
+        /// ModifiedByImport and loses DeletedByImport. The devices the host already had and
         /// that have a template are returned, so the type map learns their products; a device made
         /// in ETS has no host type yet and gets its type from the map later.
         /// </summary>
