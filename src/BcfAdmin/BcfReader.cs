@@ -235,18 +235,19 @@ namespace BcfAdmin
 
             try
             {
-                // open stream for markup file
-                Stream markupStream = new FileStream(sMarkupFilePath, FileMode.Open);
+                // open stream for markup file; it is closed on errors too
+                using (Stream markupStream = new FileStream(sMarkupFilePath, FileMode.Open))
+                {
+                    // create serializer for Markup class (ie the xml markup file)
+                    XmlSerializer markupSerializer = XmlSerializer.FromTypes(new Type[] { typeof(Markup) })[0];
 
-                // create serializer for Markup class (ie the xml markup file)
-                XmlSerializer markupSerializer = XmlSerializer.FromTypes(new Type[] { typeof(Markup) })[0];
+                    // read in the markup file using the serializer
+                    Markup newMarkup = (Markup)markupSerializer.Deserialize(markupStream);
+                    markupStream.Close();
 
-                // read in the markup file using the serializer
-                Markup newMarkup = (Markup)markupSerializer.Deserialize(markupStream);
-                markupStream.Close();
-
-                // return the markup
-                return newMarkup;
+                    // return the markup
+                    return newMarkup;
+                }
             }
             catch (Exception)
             {
@@ -265,16 +266,17 @@ namespace BcfAdmin
 
             try
             {
-                // open stream for file
-                Stream markupStream = new FileStream(sMarkupFilePath, FileMode.Open);
+                // open stream for file; it is closed on errors too
+                using (Stream markupStream = new FileStream(sMarkupFilePath, FileMode.Open))
+                {
+                    // create serializer for VisualizationInfo class
+                    XmlSerializer vizInfoSerializer = XmlSerializer.FromTypes(new Type[] { typeof(VisualizationInfo) })[0];
+                    // read in the viewpoint
+                    VisualizationInfo vizInfo = (VisualizationInfo)vizInfoSerializer.Deserialize(markupStream);
+                    markupStream.Close();
 
-                // create serializer for VisualizationInfo class
-                XmlSerializer vizInfoSerializer = XmlSerializer.FromTypes(new Type[] { typeof(VisualizationInfo) })[0];
-                // read in the viewpoint
-                VisualizationInfo vizInfo = (VisualizationInfo)vizInfoSerializer.Deserialize(markupStream);
-                markupStream.Close();
-
-                return vizInfo;
+                    return vizInfo;
+                }
             }
             catch (Exception)
             {

@@ -154,7 +154,6 @@ namespace BcfAdmin.UI
                 m_bnSend.Click += vBnSend_Click;
                 m_bnImport.Click += vBnOpen_Click;
                 tabControl1.Selected += vTabControl1_Selected;
-                m_pbSnapShot.MouseUp += vPbSnapShot_MouseUp;
                 tbCommentText.Validated += vTbCommentText_TextChanged;
 
                 this.AllowDrop = true;
@@ -362,6 +361,11 @@ namespace BcfAdmin.UI
                     m_linkCapture.Visible = false;
                     m_linkClickToZoom.Visible = true;
                     m_pbSnapShot.Visible = true;
+                    if (m_pbSnapShot.Image != null && m_pbSnapShot.Image != m_defaultPicture)
+                    {
+                        m_pbSnapShot.Image.Dispose();
+                        m_pbSnapShot.Image = null;
+                    }
                     using (FileStream myStream = new FileStream(topicData.sPngPath,
                         FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
@@ -559,7 +563,8 @@ namespace BcfAdmin.UI
                     MemoryStream[] filestreams = (MemoryStream[])dataObject.GetData("FileContents");
                     for (int fileIndex = 0; fileIndex < filenames.Length; fileIndex++)
                     {
-                        string filename = filenames[fileIndex];
+                        // Only the attachment's own name is used, so the file stays in the current folder.
+                        string filename = Path.GetFileName(filenames[fileIndex]);
                         MemoryStream filestream = filestreams[fileIndex];
                         FileStream outputStream = File.Create(filename);
                         filestream.WriteTo(outputStream);
@@ -801,11 +806,19 @@ namespace BcfAdmin.UI
                     using (FileStream myStream = new FileStream(sBmpPath,
                         FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
-                        Image.FromStream(myStream).Save(topicData.sPngPath, System.Drawing.Imaging.ImageFormat.Png);
+                        using (Image bmpImage = Image.FromStream(myStream))
+                        {
+                            bmpImage.Save(topicData.sPngPath, System.Drawing.Imaging.ImageFormat.Png);
+                        }
                     }
                 }
                 if (File.Exists(topicData.sPngPath))
                 {
+                    if (m_pbSnapShot.Image != null && m_pbSnapShot.Image != m_defaultPicture)
+                    {
+                        m_pbSnapShot.Image.Dispose();
+                        m_pbSnapShot.Image = null;
+                    }
                     using (FileStream myStream = new FileStream(topicData.sPngPath,
                         FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
