@@ -174,9 +174,9 @@ namespace ETS
 			ProjectWrapper pmnProject = new ProjectWrapper(localization, netInterface, iEtsVersion, sExportPath, m_manufacturerInfo);
 			foreach(ProjectInstallation installation in pmnProject.Installation)
 			{
-				foreach (Topology_tArea topologyGroup in installation.Topology.Area)
+				foreach (Topology_tArea topologyGroup in installation.Topology.Area ?? new Topology_tArea[0])
 				{
-					foreach (Topology_tAreaLine topologyGroupLine in topologyGroup.Line)
+					foreach (Topology_tAreaLine topologyGroupLine in topologyGroup.Line ?? new Topology_tAreaLine[0])
 					{
 						if (topologyGroupLine.DeviceInstance != null)
 						{
@@ -217,9 +217,9 @@ namespace ETS
 			// reference copy keeps the full text.
 			foreach (ProjectInstallation installation in project.Installation)
 			{
-				foreach (Topology_tArea topologyGroup in installation.Topology.Area)
+				foreach (Topology_tArea topologyGroup in installation.Topology.Area ?? new Topology_tArea[0])
 				{
-					foreach (Topology_tAreaLine topologyGroupLine in topologyGroup.Line)
+					foreach (Topology_tAreaLine topologyGroupLine in topologyGroup.Line ?? new Topology_tAreaLine[0])
 					{
 						if (topologyGroupLine.DeviceInstance != null)
 						{

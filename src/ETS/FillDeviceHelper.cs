@@ -36,9 +36,9 @@ namespace ETS
 
                     foreach (ProjectInstallation installation in project.Installation)
                     {
-                        foreach (Topology_tArea topologyGroup in installation.Topology.Area)
+                        foreach (Topology_tArea topologyGroup in installation.Topology.Area ?? new Topology_tArea[0])
                         {
-                            foreach (Topology_tAreaLine topologyGroupLine in topologyGroup.Line)
+                            foreach (Topology_tAreaLine topologyGroupLine in topologyGroup.Line ?? new Topology_tAreaLine[0])
                             {
                                 if (topologyGroupLine.DeviceInstance != null)
                                 {

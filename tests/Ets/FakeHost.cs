@@ -45,7 +45,7 @@ namespace Tests.Ets
         }
 
         public void RegisterFileToPMN(string sPath) { Registered.Add(sPath); }
-        public string[] GetFilters(int iLcid) { return new[] { @"Switches\Push buttons\3:12", @"Switches\Empty\4:12" }; }
+        public string[] GetFilters(int iLcid) { return new[] { @"Switches\Push buttons\3:12", @"Switches\Empty\4:12", @"Sensors\Presence\Motion\3:12", @"Sensors\Presence\Empty\4:12" }; }
 
         public string[] GetArticles(int iMainCtrl, int iType, bool boIsInDistributer)
         {

@@ -99,6 +99,7 @@ namespace Tests.Ets
                 place.Menu("Storage", "m_placeBoldDevsToolStripMenuItem").PerformClick();
 
                 Assert.Equal("ART-1", Assert.Single(place.Host.Placed).Article);
+                Assert.False(((DeviceInstance_t)place.Node("ETS switch").Tag).PlacedInWeldavik);
                 Assert.True(place.Menu("Storage", "m_placeBoldDevsToolStripMenuItem").Enabled);
                 place.Host.boPlaceDevicesResult = true;
                 place.Menu("Storage", "m_placeBoldDevsToolStripMenuItem").PerformClick();
@@ -120,7 +121,7 @@ namespace Tests.Ets
 
                 Assert.Null(place.Node(sSensor));
                 Assert.Contains("DeleteDevice " + sSensor + " " + Sample.sFirst, place.Host.Calls);
-                Assert.Contains("DeleteDevice " + dimmer.Id + " " + Sample.sFirst.ToUpper(), place.Host.Calls);
+                Assert.Contains("DeleteDevice " + dimmer.Id + " " + Sample.sGround, place.Host.Calls);
                 Assert.Equal(dimmer.Id, Assert.Single(place.Host.Placed).Guid);
                 Assert.Null(((DeviceInstance_t)place.Node("12;4;ART-2").Tag).MovedFromBuildingPart);
             }
@@ -156,6 +157,8 @@ namespace Tests.Ets
                 {
                     TreeView filters = TestFolder.Find<TreeView>(dialog, "m_tvFilters");
                     Assert.Null(filters.Nodes[0].Nodes["Empty"]);
+                    Assert.Null(filters.Nodes["Sensors"].Nodes["Presence"].Nodes["Empty"]);
+                    Assert.NotNull(filters.Nodes["Sensors"].Nodes["Presence"].Nodes["Motion"]);
                     filters.SelectedNode = filters.Nodes[0].Nodes["Push buttons"];
                     TestFolder.Find<ListBox>(dialog, "m_lbContents").SelectedIndex = 0;
                     TestFolder.Find<Button>(dialog, "m_bnOk").PerformClick();

@@ -77,13 +77,14 @@ namespace Tests.Ets
         /// <summary>
         /// The export as ETS gives it back: addresses and a group address link, a template for
         /// each device, the dimmer moved to the bedroom, the sensor deleted, a new device made in
-        /// ETS in a storage room made in ETS.
+        /// ETS in a storage room made in ETS, and a second area that has no lines yet.
         /// </summary>
         public static string EtsReturn(FakeHost host, string sExport)
         {
             ProjectWrapper project = Load(host, sExport);
             ProjectInstallation installation = project.Installation[0];
             installation.GroupAddresses = new[] { new GroupAddresses_tGroupAddress { Id = "GA-LIGHT", Address = 4660, Name = "Light" } };
+            installation.Topology.Area = new List<Topology_tArea>(installation.Topology.Area) { new Topology_tArea { Address = 2, Name = "Area without lines" } }.ToArray();
             Topology_tAreaLine line = installation.Topology.Area[0].Line[0];
             List<DeviceInstance_t> devices = new List<DeviceInstance_t>(line.DeviceInstance);
             devices.RemoveAll(d => d.Id == sSensor.ToUpper());

@@ -151,10 +151,15 @@ namespace ETS.Controllers
                 for (TreeNode parent = node.Parent; parent != null; parent = parent.Parent)
                 {
                     // The child count is checked before the node is removed, so an ancestor with a
-                    // single child leads only to this node.
+                    // single child leads only to this node; the walk stops at the first ancestor
+                    // that has other children.
                     if (parent.Nodes.Count == 1)
                     {
                         parentNodes.Add(parent);
+                    }
+                    else
+                    {
+                        break;
                     }
                 }
 

@@ -362,7 +362,8 @@ namespace ETS.UI
             {
                 // Erasing paints white over the arrow, so it assumes the tree's background is
                 // white.
-                m_tvItems.CreateGraphics().FillPolygon(Brushes.White, this.m_rightTriangle);
+                using (Graphics g = m_tvItems.CreateGraphics())
+                    g.FillPolygon(Brushes.White, this.m_rightTriangle);
             }
         }
 
@@ -370,7 +371,8 @@ namespace ETS.UI
         {
             if (m_rightTriangle != null)
             {
-                m_tvItems.CreateGraphics().FillPolygon(Brushes.White, this.m_rightTriangle);
+                using (Graphics g = m_tvItems.CreateGraphics())
+                    g.FillPolygon(Brushes.White, this.m_rightTriangle);
             }
             Point targetPoint = ((TreeView)sender).PointToClient(new Point(e.X, e.Y));
             TreeNode targetNode = ((TreeView)sender).GetNodeAt(targetPoint);
@@ -682,9 +684,9 @@ namespace ETS.UI
             Dictionary<string, DeviceInstance_t> devicesToBePlaced = new Dictionary<string, DeviceInstance_t>();
             foreach (var installation in m_project.Installation)
             {
-                foreach (var area in installation.Topology.Area)
+                foreach (var area in installation.Topology.Area ?? new Topology_tArea[0])
                 {
-                    foreach (var line in area.Line)
+                    foreach (var line in area.Line ?? new Topology_tAreaLine[0])
                     {
                         if (line.DeviceInstance != null)
                         {
@@ -738,10 +740,11 @@ namespace ETS.UI
             }
             else
             {
-                // Reloading replaces the device objects, so the cache must be rebuilt or later
-                // lookups would return the old instances.
+                // Reloading replaces the device objects, so the cache and the tree must be rebuilt
+                // or later lookups would return the old instances.
                 m_project.vReload();
                 CreateDeviceCache();
+                vUpdateTree();
             }
         }
 
@@ -860,6 +863,7 @@ namespace ETS.UI
             {
                 // Clearing the move marker and setting placed happen in memory; a failed placement
                 // reloads the project and restores them.
+                string sFormerRoomId = selectedInstance.MovedFromBuildingPart;
                 selectedInstance.MovedFromBuildingPart = null;
                 string[] split = selectedInstance.WeldavikType.Split(';');
                 BuildingPart_t selectedPart = m_project.GetBuildingPartFromDevice(selectedInstance);
@@ -879,7 +883,7 @@ namespace ETS.UI
                 // Removes the symbol from the storey of the device's former room before placing it
                 // again, then switches back to the active storey, since the removal may have
                 // changed the active storey on the host.
-                m_netInterface.DeleteDevice(selectedInstance.Id, "{" + m_project.sGetStoreyIdFromRoomId(m_project.GetBuildingPartFromDevice(selectedInstance).Id).Substring(3) + "}");
+                m_netInterface.DeleteDevice(selectedInstance.Id, "{" + m_project.sGetStoreyIdFromRoomId(sFormerRoomId).Substring(3) + "}");
                 m_netInterface.SetStorey(m_currentFloorGuidPair.LongGuid);
             }
 
@@ -1078,7 +1082,7 @@ namespace ETS.UI
                                                 new Point(x,NodeOver.Bounds.Y + NodeOver.Bounds.Height / 2 - 5)
                                 };
             g.FillPolygon(Brushes.Black, this.m_rightTriangle);
-
+            g.Dispose();
         }
 
         #endregion
@@ -1249,7 +1253,8 @@ namespace ETS.UI
         #region Designer
 
         /// <summary>
-        /// The project wrapper is owned by this form and disposed with it.
+        /// The project wrapper is owned by this form and disposed with it; the application-wide
+        /// exception handler is removed.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
@@ -1263,6 +1268,7 @@ namespace ETS.UI
                 {
                     m_project.Dispose();
                 }
+                Application.ThreadException -= Application_ThreadException;
             }
             base.Dispose(disposing);
         }
