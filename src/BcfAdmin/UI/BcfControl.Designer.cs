@@ -17,6 +17,10 @@ namespace BcfAdmin.UI
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                System.Windows.Forms.Application.ThreadException -= vApplication_ThreadException;
+            }
             base.Dispose(disposing);
         }
 
