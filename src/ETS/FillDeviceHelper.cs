@@ -22,11 +22,11 @@ namespace ETS
 
             try
             {
-                string sbfullpath = Path.Combine(projectDir, "oblalor.ddsint");
-                if (File.Exists(sbfullpath))
+                string sPathToOblaLorXml = Path.Combine(projectDir, "oblalor.ddsint");
+                if (File.Exists(sPathToOblaLorXml))
                 {
                     // Version 0 is passed because only reading is done here.
-                    ProjectWrapper project = new ProjectWrapper(localization, netInterface, 0, sbfullpath, manufacturerInfo);
+                    ProjectWrapper project = new ProjectWrapper(localization, netInterface, 0, sPathToOblaLorXml, manufacturerInfo);
                     // Compared against Id upper-cased; the export writes the guid with braces, so
                     // the caller must pass the same braced form.
                     deviceGuid = deviceGuid.ToUpper();
@@ -59,7 +59,7 @@ namespace ETS
                                             // Only one group address is kept: the last non-empty
                                             // one, with a Send link overriding Receive links of
                                             // the same com object.
-                                            string sbGroupRefId = null;
+                                            string sGroupRefId = null;
                                             if (deviceInstance.ComObjectInstances != null)
                                             {
                                                 foreach (ComObjectInstance_t comObjectInstance in deviceInstance.ComObjectInstances)
@@ -72,34 +72,34 @@ namespace ETS
                                                             {
                                                                 if (!string.IsNullOrEmpty(connectorsReceive.GroupAddressRefId))
                                                                 {
-                                                                    sbGroupRefId = connectorsReceive.GroupAddressRefId;
+                                                                    sGroupRefId = connectorsReceive.GroupAddressRefId;
                                                                 }
                                                             }
                                                         }
                                                         if (comObjectInstance.Connectors.Send != null && !string.IsNullOrEmpty(comObjectInstance.Connectors.Send.GroupAddressRefId))
                                                         {
-                                                            sbGroupRefId = comObjectInstance.Connectors.Send.GroupAddressRefId;
+                                                            sGroupRefId = comObjectInstance.Connectors.Send.GroupAddressRefId;
                                                         }
                                                     }
                                                 }
                                             }
 
-                                            if (sbGroupRefId != null)
+                                            if (sGroupRefId != null)
                                             {
                                                 foreach (GroupAddresses_tGroupAddress groupAddress in installation.GroupAddresses)
                                                 {
-                                                    if (groupAddress.Id == sbGroupRefId)
+                                                    if (groupAddress.Id == sGroupRefId)
                                                     {
                                                         int iGroupAddress = Convert.ToInt32(groupAddress.Address);
                                                         // A 16-bit group address splits 5/3/8 bits for three
                                                         // levels and 5/11 for two. Example: 4660 gives 2/564
                                                         // and 2/2/52, since 4660 = 2*2048 + 2*256 + 52.
-                                                        int i3step_1 = (int)Math.Floor((double)(iGroupAddress / 2048)); // Hauptgruppe
-                                                        int i3step_2_full = iGroupAddress - (i3step_1 * 2048);
-                                                        int i3step_2 = (int)Math.Floor((double)(i3step_2_full / 256)); // Mittelgruppe
-                                                        int i3step_3 = i3step_2_full - (i3step_2 * 256);  // Untergruppe
-                                                        logicalDevice.GroupAddress2Step = i3step_1.ToString() + "/" + i3step_2_full.ToString();
-                                                        logicalDevice.GroupAddress3Step = i3step_1.ToString() + "/" + i3step_2.ToString() + "/" + i3step_3.ToString();
+                                                        int iMainGroup = iGroupAddress / 2048; // Hauptgruppe
+                                                        int iSubGroup2Step = iGroupAddress - (iMainGroup * 2048);
+                                                        int iMiddleGroup = iSubGroup2Step / 256; // Mittelgruppe
+                                                        int iSubGroup = iSubGroup2Step - (iMiddleGroup * 256);  // Untergruppe
+                                                        logicalDevice.GroupAddress2Step = iMainGroup.ToString() + "/" + iSubGroup2Step.ToString();
+                                                        logicalDevice.GroupAddress3Step = iMainGroup.ToString() + "/" + iMiddleGroup.ToString() + "/" + iSubGroup.ToString();
                                                         logicalDevice.GroupName = groupAddress.Name;
                                                         break;
                                                     }
