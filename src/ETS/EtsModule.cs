@@ -49,7 +49,7 @@ namespace ETS
 		/// Any failure is shown in a message box and swallowed, so callers cannot tell success from
 		/// failure.
 		/// </summary>
-		public void Export(IDirectories directories, ETSPluginNetInterface netInterface, string exportPath, System.Collections.Generic.ICollection<LogicalDeviceNet> devices, string buildingGuid, int buildingNr, string buildingText, int etsVersion)
+		public void Export(IDirectories directories, ETSPluginNetInterface netInterface, string exportPath, ICollection<LogicalDeviceNet> devices, string buildingGuid, int buildingNr, string buildingText, int etsVersion)
 		{
 			Init(directories);
 			try
@@ -66,10 +66,10 @@ namespace ETS
 		/// Two files are produced: the export file for the engineering tool and oblalor.ddsint,
 		/// the reference copy that later Import and FillDevice read back.
 		/// </summary>
-		private void DoExport(ETSPluginNetInterface netInterface, string sExportPath, System.Collections.Generic.ICollection<LogicalDeviceNet> devices, string sBuildingGuid, int iBuildingNr, string sBuildingText, int iEtsVersion)
+		private void DoExport(ETSPluginNetInterface netInterface, string sExportPath, ICollection<LogicalDeviceNet> devices, string sBuildingGuid, int iBuildingNr, string sBuildingText, int iEtsVersion)
 		{
 			ETSLocalization localization = new ETSLocalization(new Localization());
-			string sPathToOblaLorXml = System.IO.Path.Combine(m_sPrjDir, "oblalor.ddsint");
+			string sPathToOblaLorXml = Path.Combine(m_sPrjDir, "oblalor.ddsint");
 
 			ProjectWrapper project = GetProject(netInterface, iEtsVersion, localization, sPathToOblaLorXml);
 			List<LogicalDeviceNet> allDevices = new List<LogicalDeviceNet>();
@@ -140,9 +140,9 @@ namespace ETS
 					for (int b = 0; b < storeys[a].BuildingParts.Count; b++)
 					{
 						project.Installation[0].Buildings[0].BuildingPart[a].BuildingPart[b] = storeys[a].BuildingParts[b].BuildingPart;
-						int deviceInstanceRef = storeys[a].BuildingParts[b].DeviceInstanceRefs.Count;
-						project.Installation[0].Buildings[0].BuildingPart[a].BuildingPart[b].DeviceInstanceRef = new DeviceInstanceRef_t[deviceInstanceRef];
-						for (int c = 0; c < deviceInstanceRef; c++)
+						int iDeviceInstanceRefCount = storeys[a].BuildingParts[b].DeviceInstanceRefs.Count;
+						project.Installation[0].Buildings[0].BuildingPart[a].BuildingPart[b].DeviceInstanceRef = new DeviceInstanceRef_t[iDeviceInstanceRefCount];
+						for (int c = 0; c < iDeviceInstanceRefCount; c++)
 						{
 							project.Installation[0].Buildings[0].BuildingPart[a].BuildingPart[b].DeviceInstanceRef[c] = storeys[a].BuildingParts[b].DeviceInstanceRefs[c];
 						}

@@ -101,9 +101,7 @@ namespace ETS
 
             try
             {
-                System.IO.Stream stream = default(System.IO.Stream);
-
-                stream = new System.IO.FileStream(m_treePath,
+                System.IO.Stream stream = new System.IO.FileStream(m_treePath,
                                            System.IO.FileMode.Create,
                                            System.IO.FileAccess.Write,
                                            System.IO.FileShare.None);

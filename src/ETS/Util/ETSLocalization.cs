@@ -17,9 +17,7 @@ namespace ETS.Util
 
         public string Localize(string stringId)
         {
-            string result = m_localization.localize("ETS", stringId);
-
-            return result;
+            return m_localization.localize("ETS", stringId);
         }
     }
 }
