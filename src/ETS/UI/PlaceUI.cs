@@ -334,25 +334,22 @@ namespace ETS.UI
                 m_tvItems.PointToClient(Cursor.Position);
 
             // Select the node at the mouse position.
-            TreeNode NodeOver = m_tvItems.GetNodeAt(targetPoint);
-
-            // Retrieve the node that was dragged.
-            TreeNode NodeMoving = (TreeNode)e.Data.GetData(typeof(TreeNode));
+            TreeNode nodeOver = m_tvItems.GetNodeAt(targetPoint);
 
             // Dropping is allowed on a room or line node, or on a device whose parent is one; the
             // arrow marks the folder that will receive the device.
-            if (NodeOver != null && (NodeOver.Tag is BuildingPart_t ||NodeOver.Tag is Topology_tAreaLine))
+            if (nodeOver != null && (nodeOver.Tag is BuildingPart_t ||nodeOver.Tag is Topology_tAreaLine))
             {
-                vDrawAddToFolderPlaceholder(NodeOver);
+                vDrawAddToFolderPlaceholder(nodeOver);
                 return;
             }
 
-            if (NodeOver != null && NodeOver.Tag is DeviceInstance_t) 
+            if (nodeOver != null && nodeOver.Tag is DeviceInstance_t) 
             {                 
-                if (NodeOver.Parent.Tag is BuildingPart_t || NodeOver.Parent.Tag is Topology_tAreaLine)
+                if (nodeOver.Parent.Tag is BuildingPart_t || nodeOver.Parent.Tag is Topology_tAreaLine)
                 {
 
-                    vDrawAddToFolderPlaceholder(NodeOver.Parent);
+                    vDrawAddToFolderPlaceholder(nodeOver.Parent);
                     return;
                 }
             }
@@ -1000,9 +997,9 @@ namespace ETS.UI
             vUpdateTree();
         }
 
-        public void ShowTab(Int32 m_iTabIndexToShow)
+        public void ShowTab(Int32 iTabIndexToShow)
         {
-            m_tcMain.SelectTab(m_iTabIndexToShow);
+            m_tcMain.SelectTab(iTabIndexToShow);
         }
 
         #endregion
@@ -1063,11 +1060,10 @@ namespace ETS.UI
             }
         }
 
-        private void vDrawAddToFolderPlaceholder(TreeNode NodeOver)
+        private void vDrawAddToFolderPlaceholder(TreeNode nodeOver)
         {
-            int x;
             Graphics g = m_tvItems.CreateGraphics();
-            x = NodeOver.Bounds.Right + 6;
+            int x = nodeOver.Bounds.Right + 6;
             if (m_rightTriangle != null)
             {
                 g.FillPolygon(Brushes.White, this.m_rightTriangle);
@@ -1075,11 +1071,11 @@ namespace ETS.UI
             // A small left-pointing arrow 6 pixels right of the node text, centred on its height;
             // its points are kept so the next paint can erase it.
             this.m_rightTriangle = new Point[]{
-                                    new Point(x,NodeOver.Bounds.Y + NodeOver.Bounds.Height / 2 + 4),
-                                                new Point(x,NodeOver.Bounds.Y + NodeOver.Bounds.Height / 2 + 4),
-                                                new Point(x - 4,NodeOver.Bounds.Y + NodeOver.Bounds.Height / 2),
-                                                new Point(x - 4,NodeOver.Bounds.Y + NodeOver.Bounds.Height / 2 - 1),
-                                                new Point(x,NodeOver.Bounds.Y + NodeOver.Bounds.Height / 2 - 5)
+                                    new Point(x,nodeOver.Bounds.Y + nodeOver.Bounds.Height / 2 + 4),
+                                                new Point(x,nodeOver.Bounds.Y + nodeOver.Bounds.Height / 2 + 4),
+                                                new Point(x - 4,nodeOver.Bounds.Y + nodeOver.Bounds.Height / 2),
+                                                new Point(x - 4,nodeOver.Bounds.Y + nodeOver.Bounds.Height / 2 - 1),
+                                                new Point(x,nodeOver.Bounds.Y + nodeOver.Bounds.Height / 2 - 5)
                                 };
             g.FillPolygon(Brushes.Black, this.m_rightTriangle);
             g.Dispose();
