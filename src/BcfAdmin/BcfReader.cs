@@ -94,7 +94,7 @@ namespace BcfAdmin
                 {
                     // read the markup file into a Markup Class
                     Markup objMarkup = ReadMarkup(sTopicFolder);
-                    VisualizationInfo objVisualization = vReadVisInfo(sTopicFolder);
+                    VisualizationInfo objVisualization = ReadVisInfo(sTopicFolder);
 
                     // if file missing, exception
                     if (objMarkup == null)
@@ -259,21 +259,21 @@ namespace BcfAdmin
         /// <summary>
         /// A missing viewpoint.bcfv throws inside the try, so it yields null.
         /// </summary>
-        private VisualizationInfo vReadVisInfo(string sDir)
+        private VisualizationInfo ReadVisInfo(string sDir)
         {
             // build path to viewpoint file
-            string sMarkupFilePath = Path.Combine(sDir, "viewpoint.bcfv");
+            string sViewpointFilePath = Path.Combine(sDir, "viewpoint.bcfv");
 
             try
             {
                 // open stream for file; it is closed on errors too
-                using (Stream markupStream = new FileStream(sMarkupFilePath, FileMode.Open))
+                using (Stream viewpointStream = new FileStream(sViewpointFilePath, FileMode.Open))
                 {
                     // create serializer for VisualizationInfo class
                     XmlSerializer vizInfoSerializer = XmlSerializer.FromTypes(new Type[] { typeof(VisualizationInfo) })[0];
                     // read in the viewpoint
-                    VisualizationInfo vizInfo = (VisualizationInfo)vizInfoSerializer.Deserialize(markupStream);
-                    markupStream.Close();
+                    VisualizationInfo vizInfo = (VisualizationInfo)vizInfoSerializer.Deserialize(viewpointStream);
+                    viewpointStream.Close();
 
                     return vizInfo;
                 }

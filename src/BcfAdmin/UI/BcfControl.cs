@@ -83,10 +83,10 @@ namespace BcfAdmin.UI
 
             InitializeComponent();
 
-            System.IO.Stream myStr = Assembly.GetExecutingAssembly().GetManifestResourceStream("BcfAdmin.Resources.bspapp.png");
-            if (myStr != null)
+            System.IO.Stream pictureStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("BcfAdmin.Resources.bspapp.png");
+            if (pictureStream != null)
             {
-                m_defaultPicture = Image.FromStream(myStr);
+                m_defaultPicture = Image.FromStream(pictureStream);
             }
             m_topics = new BindingList<TopicData>();
             m_topics.ListChanged += vTopics_ListChanged;
@@ -385,8 +385,8 @@ namespace BcfAdmin.UI
             }
             else
             {
-                vSetCommentSource((BindingList<DataSourceList<Comment>>)null);
-                m_componentBindingSource.DataSource = (BindingList<DataSourceList<ComponentWrapper>>)null;
+                vSetCommentSource(null);
+                m_componentBindingSource.DataSource = null;
                 gbComments.Enabled = false;
                 m_dgvComments.Enabled = false;
                 m_dgvComponents.Enabled = false;
@@ -1125,10 +1125,10 @@ namespace BcfAdmin.UI
             {
                 ComponentWrapper newWrapper = new ComponentWrapper();
                 newWrapper.Component.OriginatingSystem = "DDScad";
-                string[] ss = componentInfos[i].Split(';');
-                string sGuid = ss[0].Trim(new char[] { '{', '}' });
+                string[] parts = componentInfos[i].Split(';');
+                string sGuid = parts[0].Trim(new char[] { '{', '}' });
                 newWrapper.Component.IfcGuid = sGuid;
-                newWrapper.Name = ss[1];
+                newWrapper.Name = parts[1];
                 newWrapper.Component.AuthoringToolId = "";
                 bool boAlreadyExists = false;
                 foreach (ComponentWrapper wrapper in topic.Components)
