@@ -1,4 +1,4 @@
-// Stand-in for the CAD host: starts the ETS plug-in's jobs from the command line.
+// Stand-in for the CAD host: starts the ETS plug-in's export, import, fill and placement from the command line.
 using System;
 using System.IO;
 using System.Windows.Forms;
